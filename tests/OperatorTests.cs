@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
@@ -70,30 +72,17 @@ public class OperatorTests
     {
         var listener = new TcpListener( IPAddress.Loopback, 0 );
         listener.Start();
-        var server = "127.0.0.1:" + ( (IPEndPoint)listener.LocalEndpoint ).Port;
+        int port = ( (IPEndPoint)listener.LocalEndpoint ).Port;
+        var server = "127.0.0.1:" + port;
         listener.Stop();
         Task.Run( () => Assembly.Load( "GameServer" ).EntryPoint.Invoke( null, new object[] { new[] { "http://" + server + "/" } } ) );
-        SpinWait.SpinUntil( () => Connects( server ), 5000 );
+        SpinWait.SpinUntil( () => IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any( endPoint => endPoint.Port == port ), 5000 );
 
         var part = Player.Create( "WebSocket", "ws://" + server + "/first" );
         Assert.Equal( StartMessage, NextText( part ) );
         Assert.Equal( "", Player.EvalFrame( part ).Text );
         ( (ValueFunction)part.Inputs[ 0 ].Func ).Value = "ws://" + server + "/second";
         Assert.Equal( StartMessage, NextText( part ) );
-    }
-
-    private static bool Connects( string server )
-    {
-        try
-        {
-            using var client = new TcpClient();
-            client.Connect( IPEndPoint.Parse( server ) );
-            return true;
-        }
-        catch( SocketException )
-        {
-            return false;
-        }
     }
 
     // The first Text that arrives within five seconds of frames.
