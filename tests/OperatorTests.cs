@@ -54,6 +54,7 @@ public class OperatorTests
     {
         var image = Player.EvalFrame( Player.Create( "outline", "outline.fx", "image:64x32", "1", "0.5", "0", "1", "3", "1" ) ).Image;
         Assert.Equal( Drawn + "outline.fx: RenderTargetSize=X:640 Y:360 Image=64x32 Color=X:1 Y:0.5 Z:0 W:1 Width=3 OutlineOnly=1", image.ToString() );
+        Assert.Null( Player.EvalFrame( Player.Create( "outline", "outline.fx", "none", "1", "0.5", "0", "1", "3", "1" ) ).Image );
     }
 
     [Fact]

@@ -34,7 +34,7 @@ namespace SharpDX.Direct3D11
 
     public class ShaderResourceView : IDisposable
     {
-        public ShaderResourceView( Device device, Texture2D texture ) => Texture = texture;
+        public ShaderResourceView( Device device, Texture2D texture ) => Texture = texture ?? throw new ArgumentNullException( nameof( texture ) );
 
         public Texture2D Texture { get; }
 

@@ -32,6 +32,8 @@ namespace Garnovik.Core.ID838537cf_f6a1_4f87_93d1_3262861fd4dd
             Color4 Color = new Color4(ColorR, ColorG, ColorB, ColorA);
             float Width = inputs[(int)InputId.Width].Eval(context).Value;
             float OutlineOnly = inputs[(int)InputId.OutlineOnly].Eval(context).Value;
+            if( Image == null ) // no input image: pass through the empty context
+                return context;
             
             return PrepareAndEvalOnChange( context, delegate
             {
