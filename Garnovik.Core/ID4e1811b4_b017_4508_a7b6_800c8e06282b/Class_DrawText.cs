@@ -17,8 +17,6 @@ namespace Garnovik.Core.ID4e1811b4_b017_4508_a7b6_800c8e06282b
 
 		public override Garnovik.Core.OperatorPartContext Eval( Garnovik.Core.OperatorPartContext context, System.Collections.Generic.List< Garnovik.Core.OperatorPart > inputs, int outputIdx )
 		{
-			Garnovik.Core.OperatorPart op_0 = inputs[ 0 ];
-
 			// caluclate inputs
 			var input_FontPath	= inputs[ 1 ].Eval( context ).Text;
 
@@ -26,24 +24,24 @@ namespace Garnovik.Core.ID4e1811b4_b017_4508_a7b6_800c8e06282b
 				DisposeFontCache();
 			var input_Text	= inputs[ 2 ].Eval( context ).Text;
 
-			var input_CenterY	= (float)( inputs[ 3 ].Eval( context ).Value );
+			var input_CenterY	= inputs[ 3 ].Eval( context ).Value;
 
-			var input_FontSize	= (float)( inputs[ 4 ].Eval( context ).Value );
+			var input_FontSize	= inputs[ 4 ].Eval( context ).Value;
 
-			var input_LineHeight	= (float)( inputs[ 5 ].Eval( context ).Value );
+			var input_LineHeight	= inputs[ 5 ].Eval( context ).Value;
 
-			var input_R	= (float)( inputs[ 6 ].Eval( context ).Value );
+			var input_R	= inputs[ 6 ].Eval( context ).Value;
 
-			var input_G	= (float)( inputs[ 7 ].Eval( context ).Value );
+			var input_G	= inputs[ 7 ].Eval( context ).Value;
 
-			var input_B	= (float)( inputs[ 8 ].Eval( context ).Value );
+			var input_B	= inputs[ 8 ].Eval( context ).Value;
 
-			var input_A	= (float)( inputs[ 9 ].Eval( context ).Value );
+			var input_A	= inputs[ 9 ].Eval( context ).Value;
 
 			Color4 input_Color	= new Color4( input_R, input_G, input_B, input_A );
-			var input_OffsetX	= (float)( inputs[ 10 ].Eval( context ).Value );
+			var input_OffsetX	= inputs[ 10 ].Eval( context ).Value;
 
-			var input_OffsetY	= (float)( inputs[ 11 ].Eval( context ).Value );
+			var input_OffsetY	= inputs[ 11 ].Eval( context ).Value;
 
 			var viewPort	= context.Viewport;
 
@@ -52,7 +50,7 @@ namespace Garnovik.Core.ID4e1811b4_b017_4508_a7b6_800c8e06282b
 			bool _input_CenterYChanged = inputs[ 3 ].Func.Changed;
 			var ySize = (int)(h * input_CenterY);
 			bool _input_FontPathChanged = inputs[ 1 ].Func.Changed;
-			op_0.Eval( context );
+			inputs[ 0 ].Eval( context );
 
 			return context;
 		}
