@@ -29,7 +29,6 @@ namespace Garnovik.Core.ID838537cf_f6a1_4f87_93d1_3262861fd4dd
             float ColorG = inputs[(int)InputId.ColorG].Eval(context).Value;
             float ColorB = inputs[(int)InputId.ColorB].Eval(context).Value;
             float ColorA = inputs[(int)InputId.ColorA].Eval(context).Value;
-            Color4 Color = new Color4(ColorR, ColorG, ColorB, ColorA);
             float Width = inputs[(int)InputId.Width].Eval(context).Value;
             float OutlineOnly = inputs[(int)InputId.OutlineOnly].Eval(context).Value;
             if( Image == null ) // no input image: pass through the empty context
@@ -38,10 +37,10 @@ namespace Garnovik.Core.ID838537cf_f6a1_4f87_93d1_3262861fd4dd
             return PrepareAndEvalOnChange( context, delegate
             {
                 ClearRenderTarget(context, new Color4(0, 0, 0, 0));
-                using( var ImageSRV0 = new ShaderResourceView( context.D3DDevice, Image ) )
+                using( var ImageView = new ShaderResourceView( context.D3DDevice, Image ) )
                 {
                     _effect.GetVariableByName("RenderTargetSize").AsVector().Set(new Vector2(_usedViewport.Width, _usedViewport.Height));
-                    _effect.GetVariableByName("Image").AsShaderResource().SetResource(ImageSRV0);
+                    _effect.GetVariableByName("Image").AsShaderResource().SetResource(ImageView);
                     _effect.GetVariableByName("Color").AsVector().Set(new Vector4(ColorR, ColorG, ColorB, ColorA));
                     _effect.GetVariableByName("Width").AsScalar().Set(Width);
                     _effect.GetVariableByName("OutlineOnly").AsScalar().Set(OutlineOnly);
